@@ -38,7 +38,7 @@ internal partial class Module1
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_amsg_exit", SetLastError = true)]
     public static extern void _amsg_exit(int p0);
 
     [SuppressUnmanagedCodeSecurity]
@@ -47,246 +47,246 @@ internal partial class Module1
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.StdCall, EntryPoint = "Sleep", SetLastError = true)]
     public static extern void Sleep(uint p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowModuleLoadException", SetLastError = true)]
     public static extern void ThrowModuleLoadException(string p0, Exception p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowModuleLoadException2", SetLastError = true)]
     public static extern void ThrowModuleLoadException(string p0);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "NativeModuleHook", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void NativeModuleHook();
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowNestedModuleLoadException", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void ThrowNestedModuleLoadException(Exception p0, Exception p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "RegisterModuleUninitializer", SetLastError = true)]
     public static extern void RegisterModuleUninitializer(EventHandler p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_cexit", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void _cexit();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "terminate", SetLastError = true)]
     public static extern void terminate();
 
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DecrementFacetReference", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern std.locale.facet* DecrementFacetReference(std.locale.facet* p0);
 
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ConstructCString", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern StdCString* ConstructCString(StdCString* p0, StdCString* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DestroyCString", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern void DestroyCString(StdCString* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "GetCStringData", SetLastError = true)]
     public unsafe static extern sbyte* GetCStringData(StdCString* p0);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("libc", CallingConvention = CallingConvention.Cdecl, EntryPoint = "malloc", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern void* @new(uint p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("libc", CallingConvention = CallingConvention.Cdecl, EntryPoint = "free", SetLastError = true)]
     public unsafe static extern void delete(void* p0);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("libc", CallingConvention = CallingConvention.Cdecl, EntryPoint = "free", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern void FreeNativeBlock(void* p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "LockitAcquire", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern void LockitAcquire(int p0);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "LockitRelease", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void LockitRelease(int p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ConstructException", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern std.exception* ConstructException(std.exception* p0, std.exception* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DestroyException", SetLastError = true)]
     public unsafe static extern void DestroyException(std.exception* p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("libc", CallingConvention = CallingConvention.Cdecl, EntryPoint = "abort", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern void abort();
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_encode_pointer", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern void* _encode_pointer(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_decode_pointer", SetLastError = true)]
     public unsafe static extern void* _decode_pointer(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_encoded_null", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void* _encoded_null();
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__FrameUnwindFilter", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ConstructCString2", SetLastError = true)]
     public unsafe static extern StdCString* ConstructCString(StdCString* p0, sbyte* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ConstructStdString", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern StdString* ConstructStdString(StdString* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "DestroyStdString", SetLastError = true)]
     public unsafe static extern void DestroyStdString(StdString* p0);
 
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "AssignStdString", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern StdString* AssignStdString(StdString* p0, char* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "AppendStdString", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern StdString* AppendStdString(StdString* p0, char* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ResetStdString", SetLastError = true)]
     public unsafe static extern void ResetStdString(StdString* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "GetStdStringData", SetLastError = true)]
     public unsafe static extern char* GetStdStringData(StdString* p0);
 
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "GetStdStringLength", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern uint GetStdStringLength(StdString* p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "CopyBlockCopier", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern BlockCopier* CopyBlockCopier(BlockCopier* p0, BlockCopier* p1);
 
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "GetExceptionWhat", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern sbyte* GetExceptionWhat(std.exception* p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_wcsicmp", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern int _wcsicmp(char* p0, char* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "wcscpy_s", SetLastError = true)]
     public unsafe static extern int wcscpy_s(char* p0, uint p1, char* p2);
 
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.StdCall, EntryPoint = "OutputDebugStringW", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void OutputDebugStringW(char* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("libc", CallingConvention = CallingConvention.Cdecl, EntryPoint = "abort", SetLastError = true)]
     public static extern void _invalid_parameter_noinfo();
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern void __CxxUnregisterExceptionObject(void* p0, int p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxQueryExceptionSize", SetLastError = true)]
     public static extern int __CxxQueryExceptionSize();
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxDetectRethrow", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern int __CxxDetectRethrow(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true)]
     public unsafe static extern int __CxxRegisterExceptionObject(void* p0, void* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxExceptionFilter", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.StdCall, EntryPoint = "_CxxThrowException", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ConstructException2", SetLastError = true)]
     public unsafe static extern std.exception* ConstructException(std.exception* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ConstructException3", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern std.exception* ConstructException(std.exception* p0, sbyte** p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("libc", CallingConvention = CallingConvention.Cdecl, EntryPoint = "memcpy", SetLastError = true)]
     public unsafe static extern void* memcpy(void* p0, void* p1, uint p2);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("libc", CallingConvention = CallingConvention.Cdecl, EntryPoint = "memset", SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void* memset(void* p0, int p1, uint p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("win32", CallingConvention = CallingConvention.StdCall, EntryPoint = "SendMessageW", SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int SendMessageW(WindowHandle* p0, uint p1, uint p2, int p3);
 
@@ -902,8 +902,8 @@ internal partial class Module1
 
     internal unsafe static void ClearFileOpQueue(GDataProxy.GoogleDocsInterface* proxy)
     {
-        // Clearing the queue at +108 leaves the cached document list at +84 untouched.
-        EraseDocuments((DocumentVector*)((byte*)proxy + 108));
+        // Clearing the queue after the cache leaves the cached document list at +84 untouched.
+        EraseDocuments((DocumentVector*)((byte*)proxy + 84 + sizeof(DocumentVector)));
     }
 
     internal unsafe static StdString* GetErrorMessageBuffer(GDataProxy.GoogleDocsInterface* proxy)
@@ -1261,7 +1261,7 @@ internal partial class Module1
     {
         // Starts at the first element pointer. CreateDocumentListFromEnd starts at the last
         // pointer instead.
-        InitDocIterator(iterator, *(_GDataDocumentInfo**)((byte*)vector + 12), (std._Container_base_aux*)vector);
+        InitDocIterator(iterator, *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)), (std._Container_base_aux*)vector);
         DocumentIterator* result = iterator;
         return result;
     }
@@ -1270,7 +1270,7 @@ internal partial class Module1
     {
         // Element count is the byte distance between the first and last pointers divided by the
         // fixed 2096-byte record size. For example, a 6288-byte span gives 3 records.
-        uint result = (uint)((*(int*)((byte*)vector + 16) - *(int*)((byte*)vector + 12)) / 2096);
+        uint result = (uint)((*(int*)((byte*)vector + 4 * sizeof(void*)) - *(int*)((byte*)vector + 3 * sizeof(void*))) / 2096);
         return result;
     }
 
@@ -1283,7 +1283,7 @@ internal partial class Module1
         // Indexes by the 2096-byte stride from the first element pointer. An out-of-range index is
         // reported through the invalid-parameter handler first, so callers should check against
         // GetDocumentCountFromVector.
-        _GDataDocumentInfo* result = (_GDataDocumentInfo*)((byte*)*(_GDataDocumentInfo**)((byte*)vector + 12) + (nint)_Pos * (nint)2096);
+        _GDataDocumentInfo* result = (_GDataDocumentInfo*)((byte*)*(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)) + (nint)_Pos * (nint)2096);
         return result;
     }
 
@@ -1322,15 +1322,15 @@ internal partial class Module1
 
     internal unsafe static uint GetDocumentVectorSize(DocumentVector* vector)
     {
-        // Capacity uses the end-of-storage pointer at +20 rather than the last-element pointer at
-        // +16. A vector with no storage reports 0 instead of subtracting null pointers.
-        uint result = (uint)((*(int*)((byte*)vector + 12) == 0) ? 0 : ((*(int*)((byte*)vector + 20) - *(int*)((byte*)vector + 12)) / 2096));
+        // Capacity uses the end-of-storage pointer (slot 5) rather than the last-element pointer
+        // (slot 4). A vector with no storage reports 0 instead of subtracting null pointers.
+        uint result = (uint)((*(int*)((byte*)vector + 3 * sizeof(void*)) == 0) ? 0 : ((*(int*)((byte*)vector + 5 * sizeof(void*)) - *(int*)((byte*)vector + 3 * sizeof(void*))) / 2096));
         return result;
     }
 
     internal unsafe static DocumentIterator* CreateDocumentListFromEnd(DocumentVector* vector, DocumentIterator* iterator)
     {
-        InitDocIterator(iterator, *(_GDataDocumentInfo**)((byte*)vector + 16), (std._Container_base_aux*)vector);
+        InitDocIterator(iterator, *(_GDataDocumentInfo**)((byte*)vector + 4 * sizeof(void*)), (std._Container_base_aux*)vector);
         DocumentIterator* result = iterator;
         return result;
     }
@@ -1342,9 +1342,9 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ReserveDocuments(DocumentVector* vector, uint _Capacity)
     {
-        *(_GDataDocumentInfo**)((byte*)vector + 12) = null;
-        *(_GDataDocumentInfo**)((byte*)vector + 16) = null;
-        *(_GDataDocumentInfo**)((byte*)vector + 20) = null;
+        *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)) = null;
+        *(_GDataDocumentInfo**)((byte*)vector + 4 * sizeof(void*)) = null;
+        *(_GDataDocumentInfo**)((byte*)vector + 5 * sizeof(void*)) = null;
         bool result;
         if (_Capacity == 0)
         {
@@ -1358,9 +1358,9 @@ internal partial class Module1
             }
             else
             {
-                *(_GDataDocumentInfo**)((byte*)vector + 12) = AllocateDocuments((ValueCopier*)((byte*)vector + 8), _Capacity);
-                *(_GDataDocumentInfo**)((byte*)vector + 16) = *(_GDataDocumentInfo**)((byte*)vector + 12);
-                *(_GDataDocumentInfo**)((byte*)vector + 20) = (_GDataDocumentInfo*)((byte*)*(_GDataDocumentInfo**)((byte*)vector + 12) + (nint)_Capacity * (nint)2096);
+                *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)) = AllocateDocuments((ValueCopier*)((byte*)vector + 8), _Capacity);
+                *(_GDataDocumentInfo**)((byte*)vector + 4 * sizeof(void*)) = *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*));
+                *(_GDataDocumentInfo**)((byte*)vector + 5 * sizeof(void*)) = (_GDataDocumentInfo*)((byte*)*(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)) + (nint)_Capacity * (nint)2096);
             }
             result = true;
         }
@@ -1376,14 +1376,14 @@ internal partial class Module1
     {
         // Only storage that was actually allocated is destroyed and freed. The pointers are nulled
         // in every case so the vector can be reused or cleared again.
-        if (*(_GDataDocumentInfo**)((byte*)vector + 12) != null)
+        if (*(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)) != null)
         {
-            DestroyDocumentRange(vector, *(_GDataDocumentInfo**)((byte*)vector + 12), *(_GDataDocumentInfo**)((byte*)vector + 16));
-            DeallocateDocuments((ValueCopier*)((byte*)vector + 8), *(_GDataDocumentInfo**)((byte*)vector + 12), (uint)((*(int*)((byte*)vector + 20) - *(int*)((byte*)vector + 12)) / 2096));
+            DestroyDocumentRange(vector, *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)), *(_GDataDocumentInfo**)((byte*)vector + 4 * sizeof(void*)));
+            DeallocateDocuments((ValueCopier*)((byte*)vector + 8), *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)), (uint)((*(int*)((byte*)vector + 5 * sizeof(void*)) - *(int*)((byte*)vector + 3 * sizeof(void*))) / 2096));
         }
-        *(_GDataDocumentInfo**)((byte*)vector + 12) = null;
-        *(_GDataDocumentInfo**)((byte*)vector + 16) = null;
-        *(_GDataDocumentInfo**)((byte*)vector + 20) = null;
+        *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)) = null;
+        *(_GDataDocumentInfo**)((byte*)vector + 4 * sizeof(void*)) = null;
+        *(_GDataDocumentInfo**)((byte*)vector + 5 * sizeof(void*)) = null;
     }
 
     internal unsafe static _GDataDocumentInfo* InsertDocumentsAt(DocumentVector* vector, _GDataDocumentInfo* _Ptr, uint _Count, _GDataDocumentInfo* _Val)
@@ -1452,7 +1452,7 @@ internal partial class Module1
         ResetDocIteratorBase((IteratorResetBase*)iterator);
         // The pointer must lie between the container's first and last element pointers, inclusive,
         // so the one-past-end position is a valid iterator.
-        if (_Pvector == null || *(_GDataDocumentInfo**)((byte*)_Pvector + 12) > _Ptr || _Ptr > *(_GDataDocumentInfo**)((byte*)_Pvector + 16))
+        if (_Pvector == null || *(_GDataDocumentInfo**)((byte*)_Pvector + 3 * sizeof(void*)) > _Ptr || _Ptr > *(_GDataDocumentInfo**)((byte*)_Pvector + 4 * sizeof(void*)))
         {
             _invalid_parameter_noinfo();
         }
@@ -1470,8 +1470,8 @@ internal partial class Module1
         // The offset is counted in whole records, so it is scaled by 2096 bytes. The result is
         // rejected if it falls outside the first-to-last range of its container.
         _GDataDocumentInfo* target = (_GDataDocumentInfo*)((byte*)*(_GDataDocumentInfo**)((byte*)iterator + 4) + (nint)_Off * (nint)2096);
-        if (target > *(_GDataDocumentInfo**)((byte*)GetIteratorContainer((std._Iterator_base_aux*)iterator) + 16) ||
-            target < *(_GDataDocumentInfo**)((byte*)GetIteratorContainer((std._Iterator_base_aux*)iterator) + 12))
+        if (target > *(_GDataDocumentInfo**)((byte*)GetIteratorContainer((std._Iterator_base_aux*)iterator) + 4 * sizeof(void*)) ||
+            target < *(_GDataDocumentInfo**)((byte*)GetIteratorContainer((std._Iterator_base_aux*)iterator) + 3 * sizeof(void*)))
         {
             _invalid_parameter_noinfo();
         }
