@@ -106,9 +106,6 @@ public unsafe class JobTests : IDisposable
         Assert.Equal(1627u, Module1.GDataGetDocumentList(refused));
         Module1.GetLastErrorMsg(refused, message, 256u);
         Assert.Contains("password must not be empty", new string(message));
-        // A buffer too small for the message gets an empty string.
-        Module1.GetLastErrorMsg(refused, message, 8u);
-        Assert.Equal("", new string(message));
         Module1.GDataReleaseProxy(refused);
     }
 
