@@ -157,14 +157,17 @@ internal partial class Module1
         return 0u;
     }
 
-    internal unsafe static uint CreateQueuedFolder(GDataProxy.GoogleDocsInterface* proxy, _GDataDocumentInfo* record, List<Document> lstDocs, DocumentsRequest request, bool bCutOperation)
-    {
-        return CreateFolder(proxy, (char*)record, (char*)((byte*)record + 520));
-    }
-
     internal unsafe static uint CreateFolders(GDataProxy.GoogleDocsInterface* proxy)
     {
-        return RunFileOperations(proxy, null, 0u, false, &CreateQueuedFolder);
+        // Each folder fetches what it needs in CreateFolder, so no list is fetched here.
+        DocumentVector* queue = GetFileOpQueue(proxy);
+        uint result = 0;
+        for (uint num = 0; result == 0 && num < GetDocumentCountFromVector(queue); num++)
+        {
+            _GDataDocumentInfo* record = GetDocumentInfoAt(queue, num);
+            result = CreateFolder(proxy, (char*)record, (char*)((byte*)record + 520));
+        }
+        return result;
     }
 
     internal unsafe static uint DeleteDocument(GDataProxy.GoogleDocsInterface* proxy, _GDataDocumentInfo* record, List<Document> lstDocs, DocumentsRequest request, bool bCutOperation)
