@@ -40,9 +40,9 @@ internal partial class Module1
 
     internal unsafe static void InitializeModule(b.LanguageSupport* languageSupport)
     {
-        OnDefaultAppDomainInitFailed(languageSupport);
+        StartDefaultAppDomain(languageSupport);
         _initatexit_app_domain();
-        OnUnloadRegistrationFailed(languageSupport);
+        RegisterForUnload(languageSupport);
         NativeUnloadRegistered = true;
     }
 

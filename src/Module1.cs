@@ -324,7 +324,7 @@ internal partial class Module1
             ((__native_dllmain_reason != 1 && __native_dllmain_reason != 0) ? true : false));
     }
 
-    internal unsafe static int KeepAliveCookie(void* cookie)
+    internal unsafe static int DoNothing(void* cookie)
     {
         // Keeps nothing alive beyond this call and always returns 0.
         GC.KeepAlive(int.MaxValue);
@@ -378,14 +378,14 @@ internal partial class Module1
         ProgressStateA = b.Progress.State.NotStarted;
     }
 
-    internal unsafe static void OnDefaultAppDomainInitFailed(b.LanguageSupport* languageSupport)
+    internal unsafe static void StartDefaultAppDomain(b.LanguageSupport* languageSupport)
     {
         SetHandleTarget((GCHandleSlot*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultAppDomain();
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void OnUnloadRegistrationFailed(b.LanguageSupport* languageSupport)
+    internal unsafe static void RegisterForUnload(b.LanguageSupport* languageSupport)
     {
         SetHandleTarget((GCHandleSlot*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new EventHandler(OnAppDomainUnload));
@@ -432,7 +432,7 @@ internal partial class Module1
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
-    internal unsafe static void ReleaseUnloadLock(b.LanguageSupport* languageSupport, Exception innerException)
+    internal unsafe static void CleanUpFailedLoad(b.LanguageSupport* languageSupport, Exception innerException)
     {
         try
         {
@@ -484,7 +484,7 @@ internal partial class Module1
             // carrying the message stored in the handle.
             if (flag)
             {
-                ReleaseUnloadLock(languageSupport, val);
+                CleanUpFailedLoad(languageSupport, val);
             }
             ThrowModuleLoadException(GetHandleTarget((GCHandleSlot*)languageSupport), val);
         }
@@ -492,7 +492,7 @@ internal partial class Module1
         {
             if (flag)
             {
-                ReleaseUnloadLock(languageSupport, null);
+                CleanUpFailedLoad(languageSupport, null);
             }
             ThrowModuleLoadException(GetHandleTarget((GCHandleSlot*)languageSupport), null);
         }
@@ -666,7 +666,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal unsafe static ObjectCopier* AssignAwIterator(ObjectCopier* copier, ObjectCopier* other)
+    internal unsafe static ObjectCopier* AssignObjectCopier(ObjectCopier* copier, ObjectCopier* other)
     {
         return copier;
     }
@@ -691,7 +691,7 @@ internal partial class Module1
 
     [return: MarshalAs(UnmanagedType.U1)]
     [DebuggerStepThrough]
-    internal static bool IsManagedObjectNull()
+    internal static bool HasManagedObject()
     {
         return (GetManagedObject() != null) ? true : false;
     }
@@ -699,9 +699,9 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static void IncrementInitCount()
     {
-        // IsManagedObjectNull returns true when the object exists. A missing object is therefore
-        // replaced by a new one, and the count restarts at zero before incrementing.
-        if (!IsManagedObjectNull())
+        // A missing object is replaced by a new one, and the count restarts at zero before
+        // incrementing.
+        if (!HasManagedObject())
         {
             object value = new object();
             ManagedValueHandle = null;
@@ -740,7 +740,7 @@ internal partial class Module1
     internal static bool TryEnterManagedLock()
     {
         bool result = false;
-        if (IsManagedObjectNull())
+        if (HasManagedObject())
         {
             Monitor.Enter(GetManagedObject());
             result = true;
@@ -753,7 +753,7 @@ internal partial class Module1
     internal static bool TryExitManagedLock()
     {
         bool result = false;
-        if (IsManagedObjectNull())
+        if (HasManagedObject())
         {
             Monitor.Exit(GetManagedObject());
             result = true;
@@ -766,7 +766,7 @@ internal partial class Module1
     internal static bool InitAndCheckManaged()
     {
         IncrementInitCount();
-        return IsManagedObjectNull();
+        return HasManagedObject();
     }
 
     [DebuggerStepThrough]
@@ -1545,7 +1545,7 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static AuxAllocator* AssignEhBase(AuxAllocator* allocator, ValueCopier* other)
+    internal unsafe static AuxAllocator* ConstructAuxAllocator(AuxAllocator* allocator, ValueCopier* other)
     {
         return allocator;
     }
