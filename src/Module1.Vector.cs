@@ -50,7 +50,7 @@ internal partial class Module1
         // The vector's first, last and end pointers.
         _GDataDocumentInfo** slots = (_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*));
         uint count = GetDocumentCountFromVector(vector);
-        if (count == GetDocumentVectorSize(vector))
+        if (count == GetDocumentVectorCapacity(vector))
         {
             DocumentVector larger;
             _GDataDocumentInfo** largerSlots = (_GDataDocumentInfo**)((byte*)&larger + 3 * sizeof(void*));

@@ -1257,9 +1257,9 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static DocumentIterator* CreateDocumentList(DocumentVector* vector, DocumentIterator* iterator)
+    internal unsafe static DocumentIterator* GetDocumentsBegin(DocumentVector* vector, DocumentIterator* iterator)
     {
-        // Starts at the first element pointer. CreateDocumentListFromEnd starts at the last
+        // Starts at the first element pointer. GetDocumentsEnd starts at the last
         // pointer instead.
         InitDocIterator(iterator, *(_GDataDocumentInfo**)((byte*)vector + 3 * sizeof(void*)), (std._Container_base_aux*)vector);
         DocumentIterator* result = iterator;
@@ -1320,7 +1320,7 @@ internal partial class Module1
         DestroyDocumentBuffer((DocumentBuffer*)bufferHolder);
     }
 
-    internal unsafe static uint GetDocumentVectorSize(DocumentVector* vector)
+    internal unsafe static uint GetDocumentVectorCapacity(DocumentVector* vector)
     {
         // Capacity uses the end-of-storage pointer (slot 5) rather than the last-element pointer
         // (slot 4). A vector with no storage reports 0 instead of subtracting null pointers.
@@ -1328,7 +1328,7 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static DocumentIterator* CreateDocumentListFromEnd(DocumentVector* vector, DocumentIterator* iterator)
+    internal unsafe static DocumentIterator* GetDocumentsEnd(DocumentVector* vector, DocumentIterator* iterator)
     {
         InitDocIterator(iterator, *(_GDataDocumentInfo**)((byte*)vector + 4 * sizeof(void*)), (std._Container_base_aux*)vector);
         DocumentIterator* result = iterator;
