@@ -915,16 +915,13 @@ internal partial class Module1
 
     internal unsafe static Google.GData.Documents.DocumentsService CreateDocumentsService(GDataProxy.GoogleDocsInterface* proxy)
     {
-        string documentationOwner = null;
-        string documentationPassword = null;
-        Google.GData.Documents.DocumentsService documentsService = null;
-        documentationOwner = new string(GetStdStringData((StdString*)proxy));
-        documentationPassword = new string(GetStdStringData((StdString*)((byte*)proxy + 28)));
-        documentsService = new Google.GData.Documents.DocumentsService("Zaldazo-GDataProxy-1");
+        string userName = new string(GetStdStringData((StdString*)proxy));
+        string password = new string(GetStdStringData((StdString*)((byte*)proxy + 28)));
+        Google.GData.Documents.DocumentsService documentsService = new Google.GData.Documents.DocumentsService("Zaldazo-GDataProxy-1");
         // Requests go over SSL. Credentials come from the two strings at offsets 0 and 28 of the
         // proxy.
         documentsService.RequestFactory.UseSSL = true;
-        documentsService.setUserCredentials(documentationOwner, documentationPassword);
+        documentsService.setUserCredentials(userName, password);
         return documentsService;
     }
 
