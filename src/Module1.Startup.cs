@@ -38,7 +38,7 @@ internal partial class Module1
         return false;
     }
 
-    internal unsafe static void InitializeModule(b.LanguageSupport* languageSupport)
+    internal unsafe static void InitializeModule(CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         StartDefaultAppDomain(languageSupport);
         _initatexit_app_domain();

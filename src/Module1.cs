@@ -10,17 +10,17 @@ internal partial class Module1
 {
     [FixedAddressValueType] internal static int ExitLatch;
 
-    [FixedAddressValueType] internal static b.Progress.State ProgressStateA;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State ProgressStateA;
 
     [FixedAddressValueType] internal static bool UnloadPending;
 
-    [FixedAddressValueType] internal static b.Progress.State ProgressStateB;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State ProgressStateB;
 
     [FixedAddressValueType] internal static int AppExitRequested;
 
-    [FixedAddressValueType] internal static b.Progress.State ProgressStateC;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State ProgressStateC;
 
-    [FixedAddressValueType] internal static b.Progress.State ProgressStateD;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State ProgressStateD;
 
     [FixedAddressValueType] internal static uint __exit_list_size_app_domain;
 
@@ -360,32 +360,32 @@ internal partial class Module1
 
     internal static void ResetProgressStateC()
     {
-        ProgressStateC = b.Progress.State.NotStarted;
+        ProgressStateC = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetProgressStateB()
     {
-        ProgressStateB = b.Progress.State.NotStarted;
+        ProgressStateB = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetProgressStateD()
     {
-        ProgressStateD = b.Progress.State.NotStarted;
+        ProgressStateD = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetProgressStateA()
     {
-        ProgressStateA = b.Progress.State.NotStarted;
+        ProgressStateA = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
-    internal unsafe static void StartDefaultAppDomain(b.LanguageSupport* languageSupport)
+    internal unsafe static void StartDefaultAppDomain(CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         SetHandleTarget((GCHandleSlot*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultAppDomain();
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void RegisterForUnload(b.LanguageSupport* languageSupport)
+    internal unsafe static void RegisterForUnload(CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         SetHandleTarget((GCHandleSlot*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new EventHandler(OnAppDomainUnload));
@@ -432,7 +432,7 @@ internal partial class Module1
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
-    internal unsafe static void CleanUpFailedLoad(b.LanguageSupport* languageSupport, Exception innerException)
+    internal unsafe static void CleanUpFailedLoad(CrtImplementationDetails.LanguageSupport* languageSupport, Exception innerException)
     {
         try
         {
@@ -457,7 +457,7 @@ internal partial class Module1
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
-    internal unsafe static void InitializeNativeAppDomain(b.LanguageSupport* languageSupport)
+    internal unsafe static void InitializeNativeAppDomain(CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         bool flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -498,13 +498,13 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static b.LanguageSupport* AllocateNativeHandle(b.LanguageSupport* languageSupport)
+    internal unsafe static CrtImplementationDetails.LanguageSupport* AllocateNativeHandle(CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         AllocateHandleSlot((GCHandleSlot*)languageSupport);
         return languageSupport;
     }
 
-    internal unsafe static void FreeNativeHandle(b.LanguageSupport* languageSupport)
+    internal unsafe static void FreeNativeHandle(CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         FreeHandleSlot((GCHandleSlot*)languageSupport);
     }
@@ -816,7 +816,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]

@@ -97,7 +97,7 @@ namespace std
     }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal struct LanguageSupport { }
 
