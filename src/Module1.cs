@@ -293,25 +293,25 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDllMainInitialized()
     {
-        return (__native_dllmain_reason != uint.MaxValue) ? true : false;
+        return __native_dllmain_reason != uint.MaxValue;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDllMainProcessAttach()
     {
-        return (__native_dllmain_reason == 1) ? true : false;
+        return __native_dllmain_reason == 1;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDllMainProcessDetach()
     {
-        return (__native_dllmain_reason == 0) ? true : false;
+        return __native_dllmain_reason == 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsVcclritInitialized()
     {
-        return (__native_vcclrit_reason != uint.MaxValue) ? true : false;
+        return __native_vcclrit_reason != uint.MaxValue;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -319,9 +319,8 @@ internal partial class Module1
     {
         // Native init is skipped when DllMain has not run, when vcclrit has run, or when DllMain
         // ran for a reason other than process attach or detach.
-        return (__native_dllmain_reason == uint.MaxValue) ? true :
-            ((__native_vcclrit_reason != uint.MaxValue) ? true :
-            ((__native_dllmain_reason != 1 && __native_dllmain_reason != 0) ? true : false));
+        return __native_dllmain_reason == uint.MaxValue || __native_vcclrit_reason != uint.MaxValue ||
+            (__native_dllmain_reason != 1 && __native_dllmain_reason != 0);
     }
 
     internal unsafe static int DoNothing(void* cookie)
@@ -334,7 +333,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNativeStartupPending()
     {
-        return ((HasPerProcessInit() && !PerProcessInitialized) || (HasNativeInit() && !NativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized)) ? true : false;
+        return (HasPerProcessInit() && !PerProcessInitialized) || (HasNativeInit() && !NativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -693,7 +692,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static bool HasManagedObject()
     {
-        return (GetManagedObject() != null) ? true : false;
+        return GetManagedObject() != null;
     }
 
     [DebuggerStepThrough]
@@ -868,13 +867,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IteratorEquals(std._Iterator_base_aux* iterator, std._Iterator_base_aux* _Other)
     {
-        return ((*(int*)iterator == *(int*)_Other) ? 1 : 0) != 0;
+        return *(int*)iterator == *(int*)_Other;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IteratorIsValid(std._Iterator_base_aux* iterator)
     {
-        return ((*(int*)iterator != 0) ? 1 : 0) != 0;
+        return *(int*)iterator != 0;
     }
 
     internal unsafe static void* @new(uint size, void* _Where)
@@ -988,11 +987,11 @@ internal partial class Module1
             // A child is matched by its parent list containing the folder's Self link. The whole
             // list is scanned once for each folder, so the cost grows with documents times
             // folders.
-            if (childDocument.ParentFolders.Contains(((Google.GData.Client.Entry)docEntry).Self))
+            if (childDocument.ParentFolders.Contains(docEntry.Self))
             {
                 // Children of a root folder get the path "Title\". Deeper levels extend it in
                 // ProcessNestedDocuments, so a file two folders down gets "A\B\".
-                parentFolderPath = ((Google.GData.Client.Entry)docEntry).Title;
+                parentFolderPath = docEntry.Title;
                 parentFolderPath += "\\";
                 if (childDocument.Type == Google.Documents.Document.DocumentType.Folder)
                 {
@@ -1012,13 +1011,13 @@ internal partial class Module1
         parentFolderPath = sParentPath;
         // The path for this folder's children is the parent path plus this folder's title and a
         // backslash. For example, "A\" plus "B" gives "A\B\".
-        parentFolderPath += ((Google.GData.Client.Entry)docEntry).Title;
+        parentFolderPath += docEntry.Title;
         parentFolderPath += "\\";
         System.Collections.Generic.List<Google.Documents.Document>.Enumerator enumerator = lstDocs.GetEnumerator();
         while (enumerator.MoveNext())
         {
             childDocument = enumerator.Current;
-            if (childDocument.ParentFolders.Contains(((Google.GData.Client.Entry)docEntry).Self))
+            if (childDocument.ParentFolders.Contains(docEntry.Self))
             {
                 if (childDocument.Type == Google.Documents.Document.DocumentType.Folder)
                 {
@@ -1494,7 +1493,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool DocIteratorNotEquals(DocumentIteratorBase* iterator, DocumentIteratorBase* _Right)
     {
-        return (!DocIteratorEquals(iterator, _Right)) ? true : false;
+        return !DocIteratorEquals(iterator, _Right);
     }
 
     internal unsafe static IteratorResetBase* ResetDocIteratorBase(IteratorResetBase* iterator)
