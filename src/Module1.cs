@@ -781,9 +781,8 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static int _initatexit_m()
     {
-        bool flag = true;
         int result = 0;
-        if (InitAndCheckManaged() == flag)
+        if (InitAndCheckManaged())
         {
             // 128 bytes gives room for 32 exit entries of 4 bytes each. The begin and end pointers
             // start equal, meaning an empty list.
@@ -799,8 +798,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static int _initatexit_app_domain()
     {
-        bool flag = true;
-        if (InitAndCheckManaged() == flag)
+        if (InitAndCheckManaged())
         {
             // Same 32-entry layout as _initatexit_m. Unlike that method, this one always returns
             // 1, even when no list was set up.
@@ -1105,8 +1103,7 @@ internal partial class Module1
 
     internal unsafe static void GDataReleaseProxy(void* pGDataProxy)
     {
-        GDataProxy.GoogleDocsInterface* intPtr = (GDataProxy.GoogleDocsInterface*)pGDataProxy;
-        GDataProxy.GoogleDocsInterface* proxy = intPtr;
+        GDataProxy.GoogleDocsInterface* proxy = (GDataProxy.GoogleDocsInterface*)pGDataProxy;
         // A null proxy is ignored. Otherwise it is destroyed and its memory freed, so the pointer
         // must not be used afterwards.
         void* ptr = ((proxy != null) ? ReleaseProxyStorage(proxy, 1u) : null);
